@@ -1,0 +1,8 @@
+namespace Connect.Driver.ViewModel
+{
+    public class TabViewModel
+    {
+        public TabViewModel() { }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace Connect.Driver.ViewModel
+{
+    public class AddNewVehicleViewModel
+    {
+        public AddNewVehicleViewModel() { }
+    }
+}
