@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using Connect.Driver.Service.Dependency_Service;
-using Connect.Driver.View.Dashboard;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

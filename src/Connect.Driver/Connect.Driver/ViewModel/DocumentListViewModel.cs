@@ -1,4 +1,5 @@
 using Acr.UserDialogs;
+using MvvmHelpers;
 using Connect.Driver.Model;
 using System.Collections.Generic;
 using System.Threading.Tasks;

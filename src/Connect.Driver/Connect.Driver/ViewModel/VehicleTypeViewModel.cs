@@ -2,7 +2,6 @@ using Connect.Driver.Model;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
-using Xamarin.Forms.Internals;
 
 namespace Connect.Driver.ViewModel
 {

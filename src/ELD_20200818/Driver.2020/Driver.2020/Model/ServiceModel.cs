@@ -81,11 +81,18 @@ namespace Connect.Driver.Model
         public const string DOCUMENT_GET = "https://api.fleetline.example/FleetApi.svc/Document/Get/?documenttype=FAQ,Manual,TrainingVideos&companyid=1";
         #endregion
 
+        // CONNECT_DRIVER_SERVER (scheme://host:port) sends every request there, path and query kept.
+        static Uri Redirect(Uri uri)
+        {
+            var server = Environment.GetEnvironmentVariable("CONNECT_DRIVER_SERVER");
+            return string.IsNullOrEmpty(server) ? uri : new Uri(new Uri(server), uri.PathAndQuery);
+        }
+
         //Url Service GET
         public static async Task<string> GetData(string url)
         {
             string result = string.Empty;
-            var uri = new Uri(string.Format(url, string.Empty));
+            var uri = Redirect(new Uri(string.Format(url, string.Empty)));
 
             if (!Utility.IsInternet())
                 return result;
@@ -113,7 +120,7 @@ namespace Connect.Driver.Model
         public static async Task<string> PostData(string data, string url)
         {
             string result = string.Empty;
-            var uri = new Uri(String.Format(url, String.Empty));
+            var uri = Redirect(new Uri(String.Format(url, String.Empty)));
             var post_content = new StringContent(data, Encoding.UTF8, "application/json");
 
             if (!Utility.IsInternet())

@@ -1,0 +1,7 @@
+namespace Connect.Driver.Model
+{
+    // SetProperty and PropertyChanged for the view models.
+    public class BaseNotifyChange : MvvmHelpers.ObservableObject
+    {
+    }
+}
