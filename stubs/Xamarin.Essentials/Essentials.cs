@@ -127,7 +127,7 @@ namespace Xamarin.Essentials
         public static Task OpenAsync(Uri uri)
         {
             lock (Opened)
-                Opened.Add(uri.ToString());
+                Opened.Add(uri.OriginalString);
             return Task.CompletedTask;
         }
     }

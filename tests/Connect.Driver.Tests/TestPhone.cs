@@ -1,6 +1,10 @@
 using Connect.Driver.Host;
+using Connect.Driver.Server;
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -8,15 +12,49 @@ using Xunit;
 
 namespace Connect.Driver.Tests
 {
-    // A fresh device for each test: its own preferences folder and network, then the app started on it.
+    // A fresh device for each test (its own preferences and network) and, where asked, the stand-in
+    // service on a loopback port, seeded from seed.json as changed by the test.
     public static class TestPhone
     {
+        public const string Login = "enter CompanyCode ZT100\nenter Username driver1\nenter Password Drive@2020\ntap Login";
+
         public static Phone Start()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "connect-driver-tests"));
             Preferences.Clear();
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             return new Phone();
+        }
+
+        public static Phone StartWithService(Action<JsonObject> change = null)
+        {
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))).AsObject();
+            change?.Invoke(seed);
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, seed.ToJsonString());
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            EldServer.Build(new[] { "--urls", url, "--data", file }).StartAsync().Wait();
+            Environment.SetEnvironmentVariable("CONNECT_DRIVER_SERVER", url);
+            return Start();
+        }
+
+        // Runs the commands, one a line, and answers the last screen.
+        public static string Run(this Phone phone, string commands)
+        {
+            var screen = "";
+            foreach (var line in commands.Split('\n'))
+                screen = phone.Do(line);
+            return screen;
+        }
+
+        public static Phone LoggedIn(Action<JsonObject> change = null)
+        {
+            var phone = StartWithService(change);
+            phone.Run(Login + "\ntap Accept");
+            return phone;
         }
     }
 }
