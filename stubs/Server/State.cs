@@ -79,7 +79,7 @@ public class State
         api.MapGet("/api/dailylog/event/get/", (HttpContext c) => Guarded(c, () => DayEvents(QInt(c, "driverId"), QDate(c, "logDate"))));
         api.MapPost("/api/dailylog/event/post", async (HttpContext c) => { var body = await Read(c); return Guarded(c, () => SaveEvent(EldServer.Body<Event>(body))); });
         api.MapGet("/Log/Recap/", (HttpContext c) => Guarded(c, () => Recap(QInt(c, "driverId"), QDate(c, "fromDate"), QDate(c, "toDate"))));
-        api.MapGet("/api/vehicle/get/", (HttpContext c) => Guarded(c, () => seed.Vehicles));
+        api.MapGet("/api/vehicle/get/", (HttpContext c) => Guarded(c, () => seed.Vehicles.Where(v => v.StatusId == 1)));
         api.MapGet("/Vehicle/Detail/Get/", (HttpContext c) => Guarded(c, () => seed.Vehicles.FirstOrDefault(v => v.Id == QInt(c, "vehicleId"))));
         api.MapGet("/api/vehicle/group/get/", (HttpContext c) => Guarded(c, () => seed.Groups));
         api.MapGet("/ReferenceData/Get/", (HttpContext c) => Guarded(c, () => seed.ReferenceData.GetValueOrDefault(Q(c, "entity") + "/" + Q(c, "lookupname"), new())));

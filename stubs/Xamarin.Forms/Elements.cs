@@ -354,7 +354,8 @@ namespace Xamarin.Forms
         {
             var count = ItemsSource?.Count ?? 0;
             Set(index >= 0 && index < count ? ItemsSource[index] : null, "SelectedItem");
-            if (Set(count == 0 ? index : Math.Min(index, count - 1), "SelectedIndex"))
+            index = count == 0 ? index : Math.Min(index, count - 1);
+            if (index != SelectedIndex && Set(index, "SelectedIndex"))
                 SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
         }
 

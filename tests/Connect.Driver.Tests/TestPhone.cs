@@ -1,4 +1,5 @@
 using Connect.Driver.Host;
+using Connect.Driver.Model;
 using Connect.Driver.Server;
 using System;
 using System.IO;
@@ -23,6 +24,8 @@ namespace Connect.Driver.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "connect-driver-tests"));
             Preferences.Clear();
             Connectivity.NetworkAccess = NetworkAccess.Internet;
+            Utility.vechileList.Clear();
+            Utility.AnnotationList.Clear();
             return new Phone();
         }
 
@@ -50,10 +53,10 @@ namespace Connect.Driver.Tests
             return screen;
         }
 
-        public static Phone LoggedIn(Action<JsonObject> change = null)
+        public static Phone LoggedIn(Action<JsonObject> change = null, string user = "driver1", string password = "Drive@2020")
         {
             var phone = StartWithService(change);
-            phone.Run(Login + "\ntap Accept");
+            phone.Run(Login.Replace("driver1", user).Replace("Drive@2020", password) + "\ntap Accept");
             return phone;
         }
     }

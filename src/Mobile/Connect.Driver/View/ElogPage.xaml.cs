@@ -159,6 +159,10 @@ namespace Connect.Driver.View
 
                 if (elog.LastEventFg != 1 && elog.EventCode != 0)
                 {
+                    if (Utility.vechileList.Count == 0)
+                    {
+                        Utility.vechileList = await VehicleModel.VehicleList();
+                    }
                     await Navigation.PushAsync(new CreateEvent(elog, (DateTime)logDate, driverData));
                 }
             }

@@ -30,9 +30,11 @@ namespace Connect.Driver.View
             InitializeComponent();
             this.eventdata = data;
             this.driverData = driverData;
+            lblEditFg.IsVisible = chkEditFg.IsVisible = Utility._DEditFg;
             if (DeviceInfo.Platform == DevicePlatform.Android)
             {
                 GetAnnotationApi();
+                AnnotationView.IsVisible = true;
             }
             else
             {

@@ -9,6 +9,8 @@ namespace Connect.Driver.Model
     // and a riser between consecutive periods, drawn over the app's graph background image.
     public class DutyStatusGraph
     {
+        // The day can load twice at once (the arrows also set the calendar's date): one writer at a time.
+        static readonly object fileLock = new object();
         int width;
         int height;
         List<DutyStatus> list;
@@ -54,9 +56,12 @@ namespace Connect.Driver.Model
 
                 using (var image = surface.Snapshot())
                 using (var data = image.Encode(SKEncodedImageFormat.Png, 100))
-                using (var file = File.Create(path))
+                lock (fileLock)
                 {
-                    data.SaveTo(file);
+                    using (var file = File.Create(path))
+                    {
+                        data.SaveTo(file);
+                    }
                 }
             }
             return path;
