@@ -56,6 +56,7 @@ public class Seed
     public List<JsonObject> States = new();
     public List<JsonObject> Reports = new();
     public List<AppVersion> AppInfo = new();
+    public List<Ticket> Tickets = new();
     public int Days;
     public List<int> DaysOff = new();
     public List<PatternItem> Pattern = new();

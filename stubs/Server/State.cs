@@ -19,6 +19,7 @@ public class State
     {
         this.seed = seed;
         zone = TimeZoneInfo.FindSystemTimeZoneById(seed.Company.TimeZoneId);
+        tickets.AddRange(seed.Tickets);
         LayPattern();
     }
 
@@ -253,7 +254,7 @@ public class State
     {
         if (posted.TicketId > 0)
             return tickets.FirstOrDefault(t => t.TicketId == posted.TicketId) ?? new Ticket();
-        posted.TicketId = tickets.Count + 1;
+        posted.TicketId = tickets.Select(t => t.TicketId).DefaultIfEmpty().Max() + 1;
         posted.TicketNo = "TK-" + posted.TicketId.ToString("00000");
         posted.StatusId = 1;
         posted.TicketStatus = TicketStatus[0];

@@ -26,6 +26,8 @@ namespace Connect.Driver.Tests
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             Utility.vechileList.Clear();
             Utility.AnnotationList.Clear();
+            foreach (var alert in Xamarin.Forms.Alert.Open)
+                alert.Answer(false);
             return new Phone();
         }
 
