@@ -90,6 +90,7 @@ public class Event
     public string EventCodeDescription = "", EventDateTime = "", LocationDescription = "", UnitNo = "", VIN = "", TrailerNo = "", ShippingNo = "", Comment = "", MotorCarrier = "", Manufacturer = "";
     public double OdometerReading, EngineHours;
     internal DateTime Time => DateTime.ParseExact(EventDateTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+    internal Event Copy() => (Event)MemberwiseClone();
     internal bool Duty => EventType == 1 || (EventType == 3 && EventCode is 1 or 2);
     internal bool Driving => EventType == 1 && EventCode == 3;
     internal bool OnDuty => (EventType == 1 && EventCode == 4) || (EventType == 3 && EventCode == 2);

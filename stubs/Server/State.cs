@@ -172,7 +172,7 @@ public class State
         var before = DutyEvents(driverId).LastOrDefault(e => e.Time < day.Date);
         if (before != null)
         {
-            var carried = EldServer.Body<Event>(System.Text.Json.JsonSerializer.Serialize(before, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+            var carried = before.Copy();
             carried.EventDateTime = day.Date.ToString(DateFormat);
             carried.LastEventFg = 1;
             list.Insert(0, carried);
@@ -182,6 +182,7 @@ public class State
 
     object SaveEvent(Event posted)
     {
+        NoNulls(posted);
         var vehicle = seed.Vehicles.FirstOrDefault(v => v.Id == posted.VehicleId);
         if (vehicle == null)
             return new { Id = 0, Message = "Vehicle not found." };
@@ -197,17 +198,17 @@ public class State
         }
         stored.EventType = posted.EventType;
         stored.EventCode = posted.EventCode;
-        stored.EventCodeDescription = posted.EventCodeDescription ?? "";
+        stored.EventCodeDescription = posted.EventCodeDescription;
         stored.EventDateTime = posted.Time.ToString(DateFormat);
-        stored.LocationDescription = posted.LocationDescription ?? "";
+        stored.LocationDescription = posted.LocationDescription;
         stored.OdometerReading = posted.OdometerReading;
         stored.EngineHours = posted.EngineHours;
         stored.VehicleId = vehicle.Id;
         stored.UnitNo = vehicle.UnitNo;
         stored.VIN = vehicle.VIN;
-        stored.TrailerNo = posted.TrailerNo ?? "";
-        stored.ShippingNo = posted.ShippingNo ?? "";
-        stored.Comment = posted.Comment ?? "";
+        stored.TrailerNo = posted.TrailerNo;
+        stored.ShippingNo = posted.ShippingNo;
+        stored.Comment = posted.Comment;
         stored.Origin = posted.Origin;
         stored.CreatedBy = posted.CreatedBy;
         return new { stored.Id, Message = posted.Id > 0 ? "Event Updated Successfully" : "Event Created Successfully" };
@@ -228,8 +229,17 @@ public class State
         return rows;
     }
 
+    // Text fields are never null in answers.
+    static T NoNulls<T>(T item)
+    {
+        foreach (var field in typeof(T).GetFields().Where(f => f.FieldType == typeof(string) && f.GetValue(item) == null))
+            field.SetValue(item, "");
+        return item;
+    }
+
     object SaveVehicle(Vehicle posted)
     {
+        NoNulls(posted);
         var index = seed.Vehicles.FindIndex(v => v.Id == posted.Id);
         if (posted.Id > 0 && index < 0)
             return new { Id = 0, Message = "Vehicle not found." };
@@ -254,6 +264,7 @@ public class State
     {
         if (posted.TicketId > 0)
             return tickets.FirstOrDefault(t => t.TicketId == posted.TicketId) ?? new Ticket();
+        NoNulls(posted);
         posted.TicketId = tickets.Select(t => t.TicketId).DefaultIfEmpty().Max() + 1;
         posted.TicketNo = "TK-" + posted.TicketId.ToString("00000");
         posted.StatusId = 1;
