@@ -92,7 +92,6 @@ namespace Xamarin.Essentials
         }
 
         public static DevicePlatform Android { get; } = new DevicePlatform("Android");
-        public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
 
         public static bool operator ==(DevicePlatform a, DevicePlatform b) => a.name == b.name;
         public static bool operator !=(DevicePlatform a, DevicePlatform b) => a.name != b.name;

@@ -22,24 +22,20 @@ namespace Xamarin.Forms
 
     public sealed class BindableProperty
     {
-        public delegate void BindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue);
-
         public string PropertyName { get; private set; }
         public Type ReturnType { get; private set; }
         public object DefaultValue { get; private set; }
         public BindingMode DefaultBindingMode { get; private set; }
-        internal BindingPropertyChangedDelegate Changed;
 
         public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
-            BindingMode defaultBindingMode = BindingMode.OneWay, BindingPropertyChangedDelegate propertyChanged = null)
+            BindingMode defaultBindingMode = BindingMode.OneWay)
         {
             return new BindableProperty
             {
                 PropertyName = propertyName,
                 ReturnType = returnType,
                 DefaultValue = defaultValue ?? (returnType.IsValueType ? Activator.CreateInstance(returnType) : null),
-                DefaultBindingMode = defaultBindingMode,
-                Changed = propertyChanged
+                DefaultBindingMode = defaultBindingMode
             };
         }
     }
@@ -53,7 +49,6 @@ namespace Xamarin.Forms
         internal bool contextInherited = true;
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event EventHandler BindingContextChanged;
 
         public object BindingContext
         {
@@ -77,7 +72,6 @@ namespace Xamarin.Forms
 
         protected virtual void OnBindingContextChanged()
         {
-            BindingContextChanged?.Invoke(this, EventArgs.Empty);
         }
 
         protected T Get<T>(T fallback, [CallerMemberName] string name = null)
@@ -107,9 +101,7 @@ namespace Xamarin.Forms
 
         public void SetValue(BindableProperty property, object value)
         {
-            var old = GetValue(property);
-            if (Set(value, property.PropertyName))
-                property.Changed?.Invoke(this, old, value);
+            Set(value, property.PropertyName);
         }
 
         internal Type PropertyType(string name)
@@ -295,8 +287,6 @@ namespace Xamarin.Forms
         public bool CanExecute(object parameter) => canExecute == null || canExecute(parameter);
 
         public void Execute(object parameter) => execute(parameter);
-
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public sealed class ResourceDictionary : Dictionary<string, object>
@@ -355,8 +345,6 @@ namespace Xamarin.Forms
 
         public static Color Default => new Color(-1, -1, -1, -1);
         public static Color Red => new Color(1, 0, 0);
-        public static Color Black => new Color(0, 0, 0);
-        public static Color White => new Color(1, 1, 1);
 
         public static Color FromHex(string hex)
         {

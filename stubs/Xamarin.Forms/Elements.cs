@@ -123,13 +123,8 @@ namespace Xamarin.Forms
             }
         }
 
-        public event EventHandler<EventArgs> Focused;
-
-        public bool Focus()
-        {
-            Focused?.Invoke(this, EventArgs.Empty);
-            return true;
-        }
+        // Opens the picker on a phone; the host sets a picker's value directly.
+        public bool Focus() => true;
 
         // The size a phone would give: the requested one, else the screen's width and a default height.
         internal void Layout()
@@ -152,14 +147,6 @@ namespace Xamarin.Forms
     {
         public ICommand Command { get; set; }
         public object CommandParameter { get; set; }
-        public event EventHandler Tapped;
-
-        internal void SendTapped(View view)
-        {
-            Tapped?.Invoke(view, EventArgs.Empty);
-            if (Command != null && Command.CanExecute(CommandParameter))
-                Command.Execute(CommandParameter);
-        }
     }
 
     public class Effect

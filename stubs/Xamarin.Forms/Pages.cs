@@ -97,18 +97,12 @@ namespace Xamarin.Forms
         {
         }
 
-        protected virtual void OnDisappearing()
-        {
-        }
-
         internal void SendAppearing()
         {
             foreach (var element in new[] { this }.Concat(Descendants()).OfType<VisualElement>())
                 element.Layout();
             OnAppearing();
         }
-
-        internal void SendDisappearing() => OnDisappearing();
 
         // The pages on screen under this one, outermost first.
         internal virtual IEnumerable<Page> OnScreen() => new[] { this };
@@ -206,10 +200,6 @@ namespace Xamarin.Forms
     {
         readonly List<Page> stack = new List<Page>();
 
-        public NavigationPage()
-        {
-        }
-
         public NavigationPage(Page root)
         {
             stack.Add(root);
@@ -217,7 +207,6 @@ namespace Xamarin.Forms
         }
 
         public Page CurrentPage => stack.LastOrDefault();
-        public Page RootPage => stack.FirstOrDefault();
 
         internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(stack);
 
@@ -298,14 +287,12 @@ namespace Xamarin.Forms
         // What the platform does once the app is created.
         public void SendStart() => OnStart();
 
-        // Sends OnDisappearing to pages no longer on screen and OnAppearing to pages newly on screen.
+        // Sends OnAppearing to the pages newly on screen.
         internal static void Refresh()
         {
             var now = Current?.MainPage?.OnScreen().ToList() ?? new List<Page>();
             var before = shown;
             shown = now;
-            foreach (var page in before.Except(now))
-                page.SendDisappearing();
             foreach (var page in now.Except(before))
                 page.SendAppearing();
         }
@@ -315,8 +302,6 @@ namespace Xamarin.Forms
     {
         static readonly Dictionary<Type, Type> types = new Dictionary<Type, Type>();
         static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
-
-        public static void Register<T>() where T : class => Register<T, T>();
 
         public static void Register<T, TImpl>() where T : class where TImpl : class, T
         {
