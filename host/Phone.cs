@@ -111,16 +111,14 @@ namespace Connect.Driver.Host
         void Tap(string what)
         {
             var target = Visible(Top, 0).Select(v => v.Key).FirstOrDefault(e =>
-                (e is Button || e is ImageButton || (e as Xamarin.Forms.View)?.GestureRecognizers.Count > 0)
+                (e is ClickableView || (e as Xamarin.Forms.View)?.GestureRecognizers.Count > 0)
                 && (e.StyleId == what || Text(e) == what || Source(e) == what));
             if (target == null)
                 throw new ArgumentException("nothing to tap named " + what);
             Ui.Run(() =>
             {
-                if (target is Button)
-                    ((Button)target).SendClicked();
-                else if (target is ImageButton)
-                    ((ImageButton)target).SendClicked();
+                if (target is ClickableView)
+                    ((ClickableView)target).SendClicked();
                 else
                     foreach (var tap in ((Xamarin.Forms.View)target).GestureRecognizers.OfType<TapGestureRecognizer>())
                         tap.Command.Execute(tap.CommandParameter);

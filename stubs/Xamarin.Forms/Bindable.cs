@@ -109,8 +109,14 @@ namespace Xamarin.Forms
             var info = GetType().GetProperties().FirstOrDefault(p => p.Name == name);
             if (info != null)
                 return info.PropertyType;
+            return PropertyField(name)?.ReturnType;
+        }
+
+        // The static BindableProperty field that declares the property, if there is one.
+        internal BindableProperty PropertyField(string name)
+        {
             var field = GetType().GetField(name + "Property", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
-            return (field?.GetValue(null) as BindableProperty)?.ReturnType;
+            return field?.GetValue(null) as BindableProperty;
         }
 
         // Sets a property by name: the CLR property where there is one, else its BindableProperty.
@@ -122,8 +128,7 @@ namespace Xamarin.Forms
                 info.SetValue(this, value);
                 return;
             }
-            var field = GetType().GetField(name + "Property", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
-            SetValue((BindableProperty)field.GetValue(null), value);
+            SetValue(PropertyField(name), value);
         }
 
         public void SetBinding(BindableProperty property, BindingBase binding)
@@ -247,8 +252,7 @@ namespace Xamarin.Forms
 
         BindingMode DefaultMode()
         {
-            var field = target.GetType().GetField(name + "Property", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
-            var property = field?.GetValue(null) as BindableProperty;
+            var property = target.PropertyField(name);
             if (property != null)
                 return property.DefaultBindingMode;
             return target.GetType().GetProperty(name)?.GetCustomAttribute<TwoWayAttribute>() != null ? BindingMode.TwoWay : BindingMode.OneWay;

@@ -253,11 +253,11 @@ namespace Xamarin.Forms
         public int MaxLength { get { return Get(int.MaxValue); } set { Set(value); } }
     }
 
-    public class Button : View
+    // What Button and ImageButton share: a tap raises Clicked, then runs Command with CommandParameter.
+    public abstract class ClickableView : View
     {
         public event EventHandler Clicked;
 
-        public string Text { get { return Get<string>(null); } set { Set(value); } }
         public ICommand Command { get { return Get<ICommand>(null); } set { Set(value); } }
         public object CommandParameter { get { return Get<object>(null); } set { Set(value); } }
 
@@ -269,20 +269,14 @@ namespace Xamarin.Forms
         }
     }
 
-    public class ImageButton : View
+    public class Button : ClickableView
     {
-        public event EventHandler Clicked;
+        public string Text { get { return Get<string>(null); } set { Set(value); } }
+    }
 
+    public class ImageButton : ClickableView
+    {
         public ImageSource Source { get { return Get<ImageSource>(null); } set { Set(value); } }
-        public ICommand Command { get { return Get<ICommand>(null); } set { Set(value); } }
-        public object CommandParameter { get { return Get<object>(null); } set { Set(value); } }
-
-        public void SendClicked()
-        {
-            Clicked?.Invoke(this, EventArgs.Empty);
-            if (Command != null && Command.CanExecute(CommandParameter))
-                Command.Execute(CommandParameter);
-        }
     }
 
     public class Image : View
