@@ -358,13 +358,14 @@ namespace Xamarin.Forms
             set
             {
                 var old = Date;
-                if (Set(value.Date))
-                    DateSelected?.Invoke(this, new DateChangedEventArgs(old, value.Date));
+                var date = value.Date < MinimumDate.Date ? MinimumDate.Date : value.Date > MaximumDate.Date ? MaximumDate.Date : value.Date;
+                if (Set(date) && date != old)
+                    DateSelected?.Invoke(this, new DateChangedEventArgs(old, date));
             }
         }
 
-        public DateTime MinimumDate { get { return Get(new DateTime(1900, 1, 1)); } set { Set(value); } }
-        public DateTime MaximumDate { get { return Get(new DateTime(2100, 12, 31)); } set { Set(value); } }
+        public DateTime MinimumDate { get { return Get(new DateTime(1900, 1, 1)); } set { if (Set(value) && Date < value.Date) Date = value; } }
+        public DateTime MaximumDate { get { return Get(new DateTime(2100, 12, 31)); } set { if (Set(value) && Date > value.Date) Date = value; } }
         public string Format { get { return Get("d"); } set { Set(value); } }
     }
 

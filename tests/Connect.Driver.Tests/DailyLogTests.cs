@@ -41,10 +41,12 @@ namespace Connect.Driver.Tests
         {
             var phone = TestPhone.LoggedIn();
 
+            var future = "tap CurrentDate\ndate Calender " + Today.AddDays(20).ToString("yyyy-MM-dd");
             Assert.Contains("ALERT  | Future date is not allowed! | OK", phone.Do("tap right_arrow.png"));
-            Assert.Contains("Label CurrentDate \"" + Today.ToString(Utility.d1) + "\"", phone.Screen());
+            Assert.Contains("Label CurrentDate \"" + Today.ToString(Utility.d1) + "\"", phone.Run(future));
             phone.Run("tap left_arrow.png\ntap left_arrow.png");
             Assert.Contains("Label CurrentDate \"" + Today.AddDays(-1).ToString(Utility.d1) + "\"", phone.Do("tap right_arrow.png"));
+            Assert.Contains("Label CurrentDate \"" + Today.ToString(Utility.d1) + "\"", phone.Run(future));
 
             var screen = phone.Run("tap CurrentDate\ndate Calender " + Today.AddDays(-5).ToString("yyyy-MM-dd"));
 
