@@ -55,6 +55,22 @@ namespace Connect.Driver.Tests
         }
 
         [Fact]
+        public void AnAnswerThatIsNotTheServicesShowsAnErrorAndFreesTheLog()
+        {
+            var phone = TestPhone.LoggedIn();
+            phone.Do("tab Recap");
+            Environment.SetEnvironmentVariable("CONNECT_DRIVER_SERVER", TestPhone.WifiLoginPage());
+            var error = "ALERT Service Error | " + Utility.SERVICE_ERROR_MESSAGE + " | OK";
+
+            foreach (var step in new[] { "tab E Log", "tap CurrentDate\ndate Calender " + Today.AddDays(-5).ToString("yyyy-MM-dd"), "tap left_arrow.png" })
+            {
+                var screen = phone.Run(step);
+                Assert.DoesNotContain("LOADING", screen);
+                Assert.Equal(step.StartsWith("tap left") ? 2 : 1, Regex.Matches(screen, Regex.Escape(error)).Count);
+            }
+        }
+
+        [Fact]
         public void RecapShowsTheLastFourteenDays()
         {
             var screen = TestPhone.LoggedIn().Do("tab Recap");

@@ -59,6 +59,19 @@ namespace Connect.Driver.Tests
         }
 
         [Fact]
+        public void AnOpenTicketWhoseVehicleIsNoLongerListedIsSentWithoutIt()
+        {
+            var phone = TestPhone.LoggedIn(seed => seed["Tickets"] = JsonNode.Parse(
+                "[{\"TicketId\":8,\"TicketNo\":\"TK-00008\",\"TicketTypeId\":4,\"StatusId\":1,\"TicketStatus\":\"New\",\"CompanyId\":1,\"CreatedBy\":11,\"VehicleId\":104}]"));
+            Preferences.Set("_ticket_id", 8);
+            Preferences.Set("_ticket_type_id", 1);
+            Preferences.Set("_vehicle_id", 104);
+
+            Assert.Contains("Picker AccountTypePicker \"None\"", phone.Run(OpenTickets));
+            Assert.StartsWith("== eROD Driver Daily Log ==", phone.Do("tap help_hos"));
+        }
+
+        [Fact]
         public void TrainingDocumentsOpenByTheirType()
         {
             var phone = TestPhone.LoggedIn();

@@ -62,6 +62,7 @@ namespace Connect.Driver.Tests
             Assert.Contains("ALERT  | Location character length should be more than equal to 5 | OK", phone.Run("enter Location Elk\ntap Save"));
             Assert.Contains("ALERT  | Please enter odometer reading | OK", phone.Run("enter Location Delano, CA\nenter OdometerReading \ntap Save"));
             Assert.Contains("ALERT  | Please enter engine hours | OK", phone.Run("enter OdometerReading 135000\nenter EngineHours \ntap Save"));
+            Assert.Contains("ALERT  | Please enter engine hours | OK", phone.Run("enter EngineHours 30.0.5\ntap Save"));
             Assert.Contains("ALERT  | Please enter Comment | OK", phone.Run("enter EngineHours 3000\nenter Commment  \ntap Save"));
             Assert.Contains("ALERT  | Event Updated Successfully | OK", phone.Run("enter Commment Moved\ntap Save"));
         }

@@ -59,6 +59,10 @@ namespace Connect.Driver.Tests
             Assert.Equal(new[] { "Fresno, CA", "Bakersfield, CA", "Tulare, CA" }, route.Select(r => r.LocationAddress));
             Assert.All(route, r => Assert.Equal("Sam Carter", r.DriverName));
             Assert.Empty(TrackRouteModel.TrackRouteGet(101, yesterday.AddDays(2).ToString("yyyy-MM-dd")).Result);
+            var token = Utility._TOKEN;
+            Utility._TOKEN = "expired";
+            Assert.Empty(TrackRouteModel.TrackRouteGet(101, yesterday.ToString("yyyy-MM-dd")).Result);
+            Utility._TOKEN = token;
 
             Assert.Empty(TicketModel.TicketGet().Result);
             phone.Run("menu\ntap Create Ticket\npick AccountTypePicker 1\ntap help_training\naccept");

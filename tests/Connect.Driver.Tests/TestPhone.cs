@@ -5,6 +5,8 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using System.Text.Json.Nodes;
 using Xamarin.Essentials;
 using Xunit;
@@ -44,6 +46,30 @@ namespace Connect.Driver.Tests
             EldServer.Build(new[] { "--urls", url, "--data", file }).StartAsync().Wait();
             Environment.SetEnvironmentVariable("CONNECT_DRIVER_SERVER", url);
             return Start();
+        }
+
+        // A Wi-Fi login page answering every request in place of the service.
+        public static string WifiLoginPage()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            listener.Stop();
+            var page = new HttpListener();
+            page.Prefixes.Add(url);
+            page.Start();
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    var context = await page.GetContextAsync();
+                    var body = Encoding.UTF8.GetBytes("<html><body>Sign in to use this Wi-Fi</body></html>");
+                    context.Response.ContentType = "text/html";
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            });
+            return url;
         }
 
         // Runs the commands, one a line, and answers the last screen.

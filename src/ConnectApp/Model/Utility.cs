@@ -664,7 +664,7 @@ namespace Connect.Driver.Model
                         }                        
                         
                     }
-                    Preferences.Set("version_check_date", DateTime.Now.Date);
+                    Preferences.Set("version_check_date", DateTime.Now.Date.AddDays(1));
 
                 }
             }

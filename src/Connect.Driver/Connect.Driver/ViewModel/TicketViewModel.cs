@@ -121,7 +121,7 @@ namespace Connect.Driver.ViewModel
 
             if (VehicleId > 0)
             {
-                Vehicle = templist.Find(x => x.Id == VehicleId);
+                Vehicle = templist.Find(x => x.Id == VehicleId) ?? vehicleModel;
             }            
 
             UserDialogs.Instance.HideLoading();

@@ -57,6 +57,8 @@ namespace Connect.Driver.View
             catch (Exception ex)
             {
                 var s = ex.Message;
+                UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Service Error", Utility.SERVICE_ERROR_MESSAGE, "OK");
             }
 
         }
@@ -124,6 +126,8 @@ namespace Connect.Driver.View
             catch (Exception ex)
             {
                 var s = ex.Message;
+                UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Service Error", Utility.SERVICE_ERROR_MESSAGE, "OK");
             }
         }
 
@@ -133,7 +137,7 @@ namespace Connect.Driver.View
             CurrentDate.Text = e.NewDate.ToString(Utility.d1);
             logDate = e.NewDate;
 
-            await callElogViewModel();
+            await Initialize();
 
         }
 

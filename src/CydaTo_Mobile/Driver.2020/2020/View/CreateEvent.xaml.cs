@@ -92,9 +92,9 @@ namespace Connect.Driver.View
                     , Location.Text.Trim(), OdometerRead, Shipping.Text.Trim(), Trailer.Text.Trim(), strDate, selectedItem, VehiclePickerId);
                 if (postApiResultModel.Id > 0)
                 {
+                    UserDialogs.Instance.HideLoading();
                     if (eventdata.Id > 0)
                     {
-                        UserDialogs.Instance.HideLoading();
                         await DisplayAlert("", "Event Updated Successfully", "OK");
                         (App.Current.MainPage as MasterDetailPage).IsPresented = false;
                     }
@@ -189,12 +189,12 @@ namespace Connect.Driver.View
                 DisplayAlert("", "Location character length should be more than equal to 5", "OK");
                 return false;
             }
-            else if (string.IsNullOrEmpty(OdometerReading.Text))
+            else if (!double.TryParse(OdometerReading.Text, out _))
             {
                 DisplayAlert("", "Please enter odometer reading", "OK");
                 return false;
             }
-            else if (string.IsNullOrEmpty(EngineHours.Text))
+            else if (!double.TryParse(EngineHours.Text, out _))
             {
                 DisplayAlert("", "Please enter engine hours", "OK");
                 return false;

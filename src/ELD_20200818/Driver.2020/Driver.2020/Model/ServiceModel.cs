@@ -60,7 +60,7 @@ namespace Connect.Driver.Model
         #endregion
 
         #region "View Route"
-        public const string ROUTE_GET = SERVICE_URL + "Location/Get/?vehicleId={0}&locationDate={1}";
+        public const string ROUTE_GET = SERVICE_URL + "Location/Get/?vehicleId={0}&locationDate={1}&token={2}";
         #endregion
 
         #region "Tickets"
