@@ -6,8 +6,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -39,22 +39,25 @@ namespace Connect.Driver.Tests
             change?.Invoke(seed);
             var file = Path.GetTempFileName();
             File.WriteAllText(file, seed.ToJsonString());
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var url = FreeLoopbackUrl();
             EldServer.Build(new[] { "--urls", url, "--data", file }).StartAsync().Wait();
             Environment.SetEnvironmentVariable("CONNECT_DRIVER_SERVER", url);
             return Start();
         }
 
-        // A Wi-Fi login page answering every request in place of the service.
-        public static string WifiLoginPage()
+        static string FreeLoopbackUrl()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
+            return url;
+        }
+
+        // A Wi-Fi login page answering every request in place of the service.
+        public static string WifiLoginPage()
+        {
+            var url = FreeLoopbackUrl() + "/";
             var page = new HttpListener();
             page.Prefixes.Add(url);
             page.Start();
