@@ -68,7 +68,7 @@ namespace Connect.Driver.Model
             {
                 return new TicketModel
                 {
-                    TicketId = -101,
+                    TicketId = Utility.SERVICE_ERROR,
                     TicketNo = "Unable to process your request. Please check your internet connection. If problem still persist then contact Fleetline Support!"
                 };
             }

@@ -77,7 +77,7 @@ namespace Connect.Driver.Model
             {
                 return new StatusMessageModel
                 {
-                    Id = -101,
+                    Id = Utility.SERVICE_ERROR,
                     Message = "Unable to process your request. Please check your internet connection. If problem still persist then contact Fleetline Support!"
                 };
             }

@@ -24,7 +24,7 @@ namespace Connect.Driver.ViewModel
                 {
                     await Application.Current.MainPage.DisplayAlert("Validation Error", "Incorrect Password", "OK");
                 }
-                else if (Result.StatusId == -101)
+                else if (Result.StatusId == Utility.SERVICE_ERROR)
                 {
                     await Application.Current.MainPage.DisplayAlert("Service Error", "Unable to process your request. Please check your internet connection. If problem still persist then contact Zalnovia Support!", "OK");
                 }

@@ -144,7 +144,7 @@ namespace Connect.Driver.ViewModel
 
             UserDialogs.Instance.ShowLoading("Loading");
             var tempModel = await TicketModel.TicketPost(ticketModel);
-            if (tempModel.TicketId == -101)
+            if (tempModel.TicketId == Utility.SERVICE_ERROR)
             {
                 await Application.Current.MainPage.DisplayAlert("Alert", "Unable to process your request. Please check your internet connection. If problem still persist then contact Zalnovia Support!", "ok");
             }
