@@ -21,7 +21,7 @@ namespace Connect.Driver.View
         DriverModel driverData;
         public List<VehicleModel> ListOfVehicle { get; set; }
 
-        DateTime strDate;
+        DateTime eventDateTime;
         EventCodeBean selectedItem;
         int VehiclePickerId = 0;
 
@@ -124,9 +124,9 @@ namespace Connect.Driver.View
             {
                 VehicleListPickers.SelectedIndex = getVechicle(eventdata.VehicleId);
             }
-            strDate = Convert.ToDateTime(bean.EventDateTime);
-            EventDate.Date = strDate;
-            EventTime.Time = strDate.TimeOfDay;
+            eventDateTime = Convert.ToDateTime(bean.EventDateTime);
+            EventDate.Date = eventDateTime;
+            EventTime.Time = eventDateTime.TimeOfDay;
             Location.Text = bean.LocationDescription;
 
             OdometerReading.Text = bean.OdometerReading.ToString() ?? "";

@@ -96,10 +96,10 @@ namespace Connect.Driver.View
 
             if (driverData.ViolationId > 0)
             {
-                string ResponseJson = Utility.getViolation(driverData.ViolationId);
+                string section = Utility.getViolation(driverData.ViolationId);
 
-                var jo = Utility.violationInfoGet(ResponseJson);
-                Violation.Text = jo.title + " - " + ResponseJson;
+                var violation = Utility.violationInfoGet(section);
+                Violation.Text = violation.title + " - " + section;
             }
 
         }

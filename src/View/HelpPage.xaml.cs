@@ -27,7 +27,7 @@ namespace Connect.Driver.View
             }
             await viewModel.DocumentGet();
         }
-        async void lvTickets_ItemSelected(System.Object sender, Xamarin.Forms.SelectedItemChangedEventArgs e)
+        async void lvDocuments_ItemSelected(System.Object sender, Xamarin.Forms.SelectedItemChangedEventArgs e)
         {
             if (e.SelectedItem == null)
                 return;

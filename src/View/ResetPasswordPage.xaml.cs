@@ -23,32 +23,32 @@ namespace Connect.Driver.View
 
         private async System.Threading.Tasks.Task<bool> Validate()
         {
-            string e = "";
+            string message = "";
             bool status = true;
             if (string.IsNullOrEmpty(password.Text))
             {
                 status = false;
-                e = "The Password field is required.";
+                message = "The Password field is required.";
             }
             else if (!string.IsNullOrEmpty(password.Text) && !ValidatePassword(password.Text))
             {
                 status = false;
-                e = "Password Must contain atleast 6 characters with special symbols and digits";
+                message = "Password Must contain atleast 6 characters with special symbols and digits";
             }
             else if (string.IsNullOrEmpty(confirmPassword.Text))
             {
                 status = false;
-                e = "The Confirm Password field is required.";
+                message = "The Confirm Password field is required.";
             }
             else if (password.Text != confirmPassword.Text)
             {
                 status = false;
-                e = "The Password and Confirm Password field does not match.";
+                message = "The Password and Confirm Password field does not match.";
             }
 
             if (!status)
             {
-                await DisplayAlert("Alert", e, "ok");
+                await DisplayAlert("Alert", message, "ok");
             }
 
 

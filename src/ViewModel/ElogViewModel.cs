@@ -31,15 +31,15 @@ namespace Connect.Driver.ViewModel
 
                 if (bean.EventType <= 3)
                 {
-                    EventModel bean2 = _eventList.Where(x =>
+                    EventModel nextEvent = _eventList.Where(x =>
                     Convert.ToDateTime(x.EventDateTime) > Convert.ToDateTime(bean.EventDateTime) &&
                     (x.EventType == 1 || x.EventType == 3))
                     .OrderBy(x => Convert.ToDateTime(x.EventDateTime)).FirstOrDefault();
 
                     DateTime toDateTime = Utility.newDate();
-                    if (bean2 != null)
+                    if (nextEvent != null)
                     {
-                        toDateTime = Convert.ToDateTime(bean2.EventDateTime);
+                        toDateTime = Convert.ToDateTime(nextEvent.EventDateTime);
                     }
                     var diff = toDateTime.Subtract(Convert.ToDateTime(bean.EventDateTime)).TotalSeconds;
                     bean.Duration = Utility.getTimeFromSeconds((int)(diff));
