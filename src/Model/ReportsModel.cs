@@ -25,8 +25,7 @@ namespace Connect.Driver.Model
             string response = await ServiceModel.GetData(Url);
             if (!string.IsNullOrEmpty(response))
             {
-                var retData = JsonConvert.DeserializeObject<List<ReportsModel>>(response);
-                return retData;
+                return JsonConvert.DeserializeObject<List<ReportsModel>>(response);
             }
 
             return new List<ReportsModel>();

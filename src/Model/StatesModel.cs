@@ -12,7 +12,7 @@ namespace Connect.Driver.Model
 
         public static async Task<List<StatesModel>> StateList()
         {
-            var Url = string.Format(ServiceModel.STATES_GET);
+            var Url = ServiceModel.STATES_GET;
             string response = await ServiceModel.GetData(Url);
 
             if (!string.IsNullOrEmpty(response))

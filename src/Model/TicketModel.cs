@@ -60,9 +60,7 @@ namespace Connect.Driver.Model
 
             if (!string.IsNullOrEmpty(response))
             {
-                var objData = JsonConvert.DeserializeObject<TicketModel>(response);
-
-                return objData;
+                return JsonConvert.DeserializeObject<TicketModel>(response);
             }
             else
             {

@@ -69,9 +69,7 @@ namespace Connect.Driver.Model
 
             if (!string.IsNullOrEmpty(response))
             {
-                var objData = JsonConvert.DeserializeObject<StatusMessageModel>(response);
-
-                return objData;
+                return JsonConvert.DeserializeObject<StatusMessageModel>(response);
             }
             else
             {

@@ -60,9 +60,9 @@ namespace Connect.Driver.Model
             return "YM";
         }
 
-        public static string getTwoDigitRemainder(int value) { string str = (value % 60).ToString() ?? ""; return str.Length > 1 ? str : "0" + str; }
+        public static string getTwoDigitRemainder(int value) { string str = (value % 60).ToString(); return str.Length > 1 ? str : "0" + str; }
 
-        public static string getTwoDigit(int value) { string str = (value % 60).ToString() ?? ""; return str.Length > 1 ? str : "0" + str; }
+        public static string getTwoDigit(int value) { string str = (value % 60).ToString(); return str.Length > 1 ? str : "0" + str; }
 
         public static EventCodeBean getEvenCodeBean(int eventCode, int eventType)
         {
@@ -492,13 +492,11 @@ namespace Connect.Driver.Model
             {
                 tzi = System.TimeZoneInfo.FindSystemTimeZoneById(olsonTimeZoneId);
             }
-            catch (TimeZoneNotFoundException ex)
+            catch (TimeZoneNotFoundException)
             {
-                var massage = ex.Message;
             }
-            catch (InvalidTimeZoneException ex)
+            catch (InvalidTimeZoneException)
             {
-                var massage = ex.Message;
             }
 
             return tzi;

@@ -129,8 +129,8 @@ namespace Connect.Driver.View
             EventTime.Time = eventDateTime.TimeOfDay;
             Location.Text = bean.LocationDescription;
 
-            OdometerReading.Text = bean.OdometerReading.ToString() ?? "";
-            EngineHours.Text = bean.EngineHours.ToString() ?? "";
+            OdometerReading.Text = bean.OdometerReading.ToString();
+            EngineHours.Text = bean.EngineHours.ToString();
             Trailer.Text = bean.TrailerNo;
             Shipping.Text = bean.ShippingNo;
             Commment.Text = bean.Comment;

@@ -54,9 +54,8 @@ namespace Connect.Driver.View
 
                 await callElogViewModel();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var s = ex.Message;
                 UserDialogs.Instance.HideLoading();
                 await DisplayAlert("Service Error", Utility.SERVICE_ERROR_MESSAGE, "OK");
             }
@@ -84,7 +83,7 @@ namespace Connect.Driver.View
             RemaingHoursGet();
 
             List<EventModel> eventList = await ElogViewModel.EventList(driverData.UserId.ToString(), logDate.Value.ToString(Utility.d2));
-            ElogList.ItemsSource = eventList.Where(x => x.LastEventFg == 0).ToList(); ;
+            ElogList.ItemsSource = eventList.Where(x => x.LastEventFg == 0).ToList();
 
             await Task.Factory.StartNew(() =>
             {
@@ -123,9 +122,8 @@ namespace Connect.Driver.View
                 await callElogViewModel();
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var s = ex.Message;
                 UserDialogs.Instance.HideLoading();
                 await DisplayAlert("Service Error", Utility.SERVICE_ERROR_MESSAGE, "OK");
             }

@@ -45,7 +45,7 @@ namespace Connect.Driver.View
             string currentdt = Utility.newDate().ToString(Utility.d3), lastdt;
             lastdt = Utility.newDate().AddDays(-14).ToString(Utility.d3);
 
-            List<RecapModel> recapModel = await RecapViewModel.RecapList(driverData.UserId.ToString() ?? "", lastdt, currentdt, driverData.TimeZoneId);
+            List<RecapModel> recapModel = await RecapViewModel.RecapList(driverData.UserId.ToString(), lastdt, currentdt, driverData.TimeZoneId);
             this.RecapListView.ItemsSource = recapModel;
 
             UserDialogs.Instance.HideLoading();

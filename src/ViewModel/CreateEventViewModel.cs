@@ -24,7 +24,6 @@ namespace Connect.Driver.ViewModel
             eventmodel.Id = eventbean.Id;
             eventmodel.LocationDescription = Location;
             eventmodel.Manufacturer = eventbean.Manufacturer;
-            eventmodel.MotorCarrier = eventbean.MotorCarrier;
             eventmodel.OdometerReading = OdometerReading;
             eventmodel.Origin = 2;
             eventmodel.ShippingNo = Shippingno;

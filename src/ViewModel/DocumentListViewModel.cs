@@ -19,7 +19,6 @@ namespace Connect.Driver.ViewModel
         {
             UserDialogs.Instance.ShowLoading("Loading");
 
-            var DocumentModel = new DocumentModel();
             var templist = await DocumentModel.DocumentGet();
             DocumentList.Clear();
             DocumentList.AddRange(templist);

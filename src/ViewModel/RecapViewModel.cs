@@ -8,8 +8,6 @@ namespace Connect.Driver.ViewModel
     {
         public static async Task<List<RecapModel>> RecapList(string driverId, string fromDate, string toDate, string timeZoneId)
         {
-            
-            List<RecapModel> responseModel = new List<RecapModel>();
             var returnValue = await RecapModel.ListRecap(driverId, fromDate, toDate, timeZoneId);
 
             var recapList = new List<RecapModel>();
@@ -21,8 +19,6 @@ namespace Connect.Driver.ViewModel
                 recapModel.OnDutyTime = item.OnDutyTime;
                 recapList.Add(recapModel);
             }
-
-            recapList = new List<RecapModel>(recapList);
             return recapList;
         }
     }

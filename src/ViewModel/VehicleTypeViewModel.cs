@@ -10,8 +10,7 @@ namespace Connect.Driver.ViewModel
         public static async Task<PostApiResultModel> vehicleDetails(string VIN, string unitno, string plateno, string make, string model, int vehicleYear, int equipmentTypeId, int statusid, int vehicleId, 
                                                                 string DiagnosticPort, int groupId, string tireSize)
         {
-            VehicleModel vehicleModel = new VehicleModel();
-            vehicleModel = new VehicleModel
+            VehicleModel vehicleModel = new VehicleModel
             {
                 CompanyId = Utility._CompanyId,
                 CreatedBy = Utility._UserId,
